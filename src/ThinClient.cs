@@ -159,6 +159,8 @@ public class ThinClient : MonoBehaviour {
 
 	public void UpdatePlayerData() {
 		UpdateLevel();
+		credit = PlayerDataStore.instance.Credit;
+		UpdateCredit();
 	}
 
 	public void UpdateCredit() {

@@ -1,0 +1,4 @@
+// What SpinShowList gets from ShowDecoratorSingleton.
+public class ShowDecorator
+{
+}

@@ -1,0 +1,72 @@
+// Stand-in for the HOTween tweening library: tweens a Vector3 or float property or field frame by frame, then calls OnComplete.
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace Holoville.HOTween
+{
+    public enum EaseType { Linear, EaseInCubic }
+
+    public class TweenParms
+    {
+        internal string prop;
+        internal object end;
+        internal EaseType ease;
+        internal Action done;
+
+        public TweenParms Prop(string name, object endValue)
+        {
+            prop = name;
+            end = endValue;
+            return this;
+        }
+
+        public TweenParms Ease(EaseType easeType)
+        {
+            ease = easeType;
+            return this;
+        }
+
+        public TweenParms OnComplete(Action callback)
+        {
+            done = callback;
+            return this;
+        }
+    }
+
+    public static class HOTween
+    {
+        class Runner : MonoBehaviour { }
+        static Runner runner;
+
+        public static void To(object target, float duration, TweenParms p)
+        {
+            if (runner == null)
+            {
+                var go = new GameObject("HOTween");
+                UnityEngine.Object.DontDestroyOnLoad(go);
+                runner = go.AddComponent<Runner>();
+            }
+            if (target != null) runner.StartCoroutine(Run(target, duration, p));
+        }
+
+        static IEnumerator Run(object target, float duration, TweenParms p)
+        {
+            var prop = target.GetType().GetProperty(p.prop);
+            var field = target.GetType().GetField(p.prop);
+            object from = prop != null ? prop.GetValue(target) : field.GetValue(target);
+            for (float t = 0; t < duration;)
+            {
+                yield return null;
+                if (target is UnityEngine.Object o && !o) yield break;
+                t += Time.deltaTime;
+                float k = Mathf.Clamp01(t / duration);
+                if (p.ease == EaseType.EaseInCubic) k = k * k * k;
+                object v = from is Vector3 a ? Vector3.Lerp(a, (Vector3)p.end, k) : Mathf.Lerp((float)from, Convert.ToSingle(p.end), k);
+                if (prop != null) prop.SetValue(target, v);
+                else field.SetValue(target, v);
+            }
+            p.done?.Invoke();
+        }
+    }
+}
