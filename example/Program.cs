@@ -2,7 +2,8 @@
 // argument names (lobby, thinclient, jar, ad), runs the frames in real time and takes typed lines:
 //   click NAME | type NAME TEXT | drag NAME DX | wait SECONDS | show
 // Text typed into the web view is the page's message.
-// The end of input ends the run.
+// The end of input ends the run. A second argument is the folder of the saved account (else a new
+// one); SERVER_URL in the environment points at a running game server (else one is started).
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -22,14 +23,9 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		string scene = args.Length > 0 ? args[0] : "lobby";
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		new GameServer.Server(port, Environment.GetEnvironmentVariable("SERVER_VERSION") ?? Application.version).Start();
-		PlayerDataStore.ServerURL = "http://127.0.0.1:" + port + "/";
+		PlayerDataStore.ServerURL = Environment.GetEnvironmentVariable("SERVER_URL") ?? StartServer();
 		Application.dataPath = AppContext.BaseDirectory.TrimEnd('/');
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("slotgame").FullName;
+		Application.persistentDataPath = args.Length > 1 ? args[1] : Directory.CreateTempSubdirectory("slotgame").FullName;
 		if (scene == "ad") Application.platform = RuntimePlatform.Android;
 		SceneManager.sceneLoaded += (s, mode) => Scenes.Build(s.name);
 		SceneManager.LoadSceneAsync(scene == "lobby" ? "SlotGame" : scene == "thinclient" ? "ThinClient" : scene == "jar" ? "MyJarTest" : "MoboJoySdkManager");
@@ -38,9 +34,20 @@ public static class Program
 		new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
 		while (!lines.IsCompleted)
 		{
-			if (lines.TryTake(out var line, 10)) Do(line);
+			if (lines.TryTake(out var line, 10))
+				try { Do(line); } catch (Exception e) { Console.Error.WriteLine(e); }
 			else Frame();
 		}
+	}
+
+	public static string StartServer(string version = null)
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		new GameServer.Server(port, version ?? Application.version).Start();
+		return "http://127.0.0.1:" + port + "/";
 	}
 
 	static void Frame()
@@ -77,9 +84,10 @@ public static class Program
 				while (clock.Elapsed.TotalSeconds < end) { Frame(); Thread.Sleep(10); }
 				break;
 			case "show":
-				var labels = (UILabel[])Resources.FindObjectsOfTypeAll(typeof(UILabel));
-				foreach (var label in labels.Where(l => l.gameObject.activeInHierarchy))
+				foreach (var label in FindActive<UILabel>())
 					Console.WriteLine(label.name + ": " + label.text.Replace("\n", " / "));
+				foreach (var page in FindActive<WebViewObject>())
+					Console.WriteLine("WebViewObject: " + page.Url + " margins " + page.Margins + (page.Visible ? " visible" : " hidden"));
 				Console.WriteLine("--");
 				break;
 			default:
@@ -87,4 +95,6 @@ public static class Program
 				break;
 		}
 	}
+
+	static T[] FindActive<T>() where T : Component => ((T[])Resources.FindObjectsOfTypeAll(typeof(T))).Where(c => c.gameObject.activeInHierarchy).ToArray();
 }

@@ -154,6 +154,7 @@ btnPK|@EnterPKMode
 btnLobby-|@EnterLobby
 btnPKPlay-|@ShowPKRoomList
 btnPlay|@EnterGame
+ PlayText|UILabel|Play
 btnBuyDoubleUp-|@BuyDoubleUp
 btnDoubleUp-|@BuyDoubleUp
  labelDoubleUpCount|UILabel
@@ -190,7 +191,8 @@ Panel|UIPopupManager
   JPWin-|JPWinController
    JPTitle|UILabel|Jackpot!
    JPClose|@Close
- Rank|UIInfoRank
+ btnRank|>Rank
+ Rank-|UIInfoRank
 {rank}  UpdateRank|@UpdateInfo
  SpinShowList|SpinShowList
   SpinShow|@Init
@@ -221,7 +223,7 @@ ThinClient|ThinClient
  uiInputRunCount|UIInput ~SetRunCount
  Login|@Login
  Start|@StartRoll
-  uiLabelStart|UILabel
+  uiLabelStart|UILabel|開始
  uiLabelCurrentRunCount|UILabel
  uiLabelCredits|UILabel
  uiLabelLog|UILabel
@@ -288,6 +290,7 @@ ThinClient|ThinClient
 		if (scene == "SlotGame")
 		{
 			Named(all, "Grid").GetComponent<GameIconManager>().PlayBtn = Named(all, "btnPlay");
+			Named(all, "MainScript").GetComponent<MainMenu>().popupGiftList = Named(all, "Popup_Menu_Gift");
 			Named(all, "Announcement").GetComponent<UIPopupAnnouncement>().Url = "about:blank";
 			Named(all, "ScrollingText").GetComponent<ScrollingTextManager>().texts = new[] { "Welcome to the slots!", "Collect your bonus every day." };
 		}

@@ -120,8 +120,8 @@ public class ThinClient : MonoBehaviour {
 		if (currentRunCount < runCount) {
 			StartCoroutine (GetResultFromServerCo());
 		} else {
-			StopRoll();
 			AddLog("執行" + currentRunCount.ToString() + " 次結束！！");
+			StopRoll();
 		}
 
 	}
