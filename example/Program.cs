@@ -1,6 +1,6 @@
 // The start: does Unity's part. It starts the game server stand-in, builds the scene that its
 // argument names (lobby, thinclient, jar, ad), runs the frames in real time and takes typed lines:
-//   click NAME | type NAME TEXT | drag NAME DX | wait SECONDS | show
+//   click NAME [N] | type NAME TEXT | drag NAME DX | wait SECONDS | show
 // Text typed into the web view is the page's message.
 // The end of input ends the run. A second argument is the folder of the saved account (else a new
 // one); SERVER_URL in the environment points at a running game server (else one is started).
@@ -61,7 +61,9 @@ public static class Program
 	{
 		var w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return;
-		var go = w.Length > 1 ? GameObject.Find(w[1]) : null;
+		// NAME may be followed by N: the N-th active object of that name.
+		int n = w.Length > 2 && w[0] == "click" ? int.Parse(w[2]) : 1;
+		var go = w.Length > 1 ? FindActive<Transform>().Where(t => t.name == w[1]).Skip(n - 1).FirstOrDefault()?.gameObject : null;
 		if (w.Length > 1 && w[0] != "wait" && go == null) { Console.WriteLine("no active object " + w[1]); return; }
 		switch (w[0])
 		{
