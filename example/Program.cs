@@ -89,7 +89,7 @@ public static class Program
 				foreach (var label in FindActive<UILabel>())
 					Console.WriteLine(label.name + ": " + label.text.Replace("\n", " / "));
 				foreach (var page in FindActive<WebViewObject>())
-					Console.WriteLine("WebViewObject: " + page.Url + " margins " + page.Margins + (page.Visible ? " visible" : " hidden"));
+					Console.WriteLine("WebViewObject: " + page.Url + " margins " + page.Margins + " scripts " + page.Scripts.Count + (page.Visible ? " visible" : " hidden"));
 				Console.WriteLine("--");
 				break;
 			default:

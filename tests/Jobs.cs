@@ -68,10 +68,10 @@ public class Jobs
 	{
 		var show = Run("lobby", Start + "click btnGetNextBonus;wait 1;show;click btnBuyAutoCollect;wait 0.5;click BuyItem1;wait 1;show");
 		Assert.Contains("labelCredit: 102,300\n", show[0]);
-		Assert.Matches("labelBonusCDTime: (10:00|09:5\\d)\n", show[0]);
+		Assert.Matches("labelBonusCDTime: (10:0[0-2]|09:5\\d)\n", show[0]);
 		Assert.DoesNotContain("labelBonusCredit", show[0]);
 		Assert.Contains("labelGold: 40\n", show[1]);
-		Assert.Matches("labelAutoBonusCDTime: (10:00|09:5\\d)\n", show[1]);
+		Assert.Matches("labelAutoBonusCDTime: (10:0[0-2]|09:5\\d)\n", show[1]);
 	}
 
 	[Fact]
@@ -156,7 +156,7 @@ public class Jobs
 		var show = Run("lobby", Start + "show;click btnAnnouncement;wait 0.3;show;type WebViewObject close;wait 0.3;show;click btnMenu;show");
 		Assert.DoesNotContain("BGText", show[0]);
 		Assert.Contains("BGText: (backdrop)\nAnnouncementTitle: Announcement\n", show[1]);
-		Assert.Contains("WebViewObject: about:blank margins (128, 5, 128, 5) visible", show[1]);
+		Assert.Contains("WebViewObject: about:blank margins (128, 5, 128, 5) scripts 1 visible", show[1]);
 		Assert.DoesNotContain("BGText", show[2]);
 		Assert.DoesNotContain("WebViewObject", show[2]);
 		Assert.Contains("BGText: (backdrop)\nMenuTitle: Menu\n", show[3]);

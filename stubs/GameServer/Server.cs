@@ -40,11 +40,6 @@ namespace GameServer
 			new Thread(Loop) { IsBackground = true }.Start();
 		}
 
-		public void Stop()
-		{
-			listener.Close();
-		}
-
 		void Loop()
 		{
 			while (true)

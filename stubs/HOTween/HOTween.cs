@@ -1,4 +1,4 @@
-// Stand-in for the HOTween tweening library: tweens a Vector3 or float property or field frame by frame, then calls OnComplete.
+// Stand-in for the HOTween tweening library: tweens a Vector3 property frame by frame, then calls OnComplete.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -53,8 +53,7 @@ namespace Holoville.HOTween
         static IEnumerator Run(object target, float duration, TweenParms p)
         {
             var prop = target.GetType().GetProperty(p.prop);
-            var field = target.GetType().GetField(p.prop);
-            object from = prop != null ? prop.GetValue(target) : field.GetValue(target);
+            var from = (Vector3)prop.GetValue(target);
             for (float t = 0; t < duration;)
             {
                 yield return null;
@@ -62,9 +61,7 @@ namespace Holoville.HOTween
                 t += Time.deltaTime;
                 float k = Mathf.Clamp01(t / duration);
                 if (p.ease == EaseType.EaseInCubic) k = k * k * k;
-                object v = from is Vector3 a ? Vector3.Lerp(a, (Vector3)p.end, k) : Mathf.Lerp((float)from, Convert.ToSingle(p.end), k);
-                if (prop != null) prop.SetValue(target, v);
-                else field.SetValue(target, v);
+                prop.SetValue(target, Vector3.Lerp(from, (Vector3)p.end, k));
             }
             p.done?.Invoke();
         }

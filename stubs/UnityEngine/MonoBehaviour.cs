@@ -31,8 +31,6 @@ namespace UnityEngine
             foreach (var c in running) if (ReferenceEquals(c.owner, this)) c.done = true;
         }
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
-
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             invokes.Add(new Inv { o = this, m = methodName, t = Time.time + time, rate = repeatRate });
 
@@ -136,21 +134,10 @@ namespace UnityEngine
             foreach (var i in MonoBehaviour.invokes.ToArray())
                 if (!i.off && Time.time >= i.t)
                 {
-                    if (i.rate < 0) i.off = true;
-                    else i.t += i.rate;
+                    i.t += i.rate;
                     Call(i.o, i.m);
                 }
             MonoBehaviour.invokes.RemoveAll(i => i.off);
-        }
-
-        public static void RunFor(float seconds, float deltaTime = 0.02f)
-        {
-            float end = Time.time + seconds - 1e-4f;
-            while (Time.time < end)
-            {
-                Frame(deltaTime);
-                Thread.Sleep(1);
-            }
         }
     }
 }

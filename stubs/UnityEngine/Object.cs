@@ -42,24 +42,17 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type t) =>
             GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.comps).FirstOrDefault(t.IsInstanceOfType);
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
-
-        public static GameObject Instantiate(GameObject original, Transform parent) => (GameObject)Clone(original, parent);
-
-        static Object Clone(Object o, Transform parent)
+        public static GameObject Instantiate(GameObject original, Transform parent)
         {
-            var src = o as GameObject ?? ((Component)o).gameObject;
             var map = new Dictionary<Object, Object>();
-            var root = Copy(src, map);
-            root.name = src.name + "(Clone)";
-            if (parent is null) root.transform.localPosition = src.transform.position;
-            else { root.transform.p = parent; parent.kids.Add(root.transform); }
+            var root = Copy(original, map);
+            root.name = original.name + "(Clone)";
+            root.transform.p = parent;
+            parent.kids.Add(root.transform);
             foreach (var kv in map)
                 if (kv.Key is Component c && !(c is Transform)) CopyFields(c, kv.Value, map);
             root.Sync();
-            return map[o];
+            return root;
         }
 
         static GameObject Copy(GameObject s, Dictionary<Object, Object> m)

@@ -7,16 +7,11 @@ public class WebViewObject : MonoBehaviour
 {
     Action<string> callback;
     public string Url { get; private set; }
-    public bool Transparent { get; private set; }
     public bool Visible { get; private set; }
     public (int left, int top, int right, int bottom) Margins { get; private set; }
     public List<string> Scripts { get; } = new List<string>();
 
-    public void Init(Action<string> cb, bool transparent)
-    {
-        callback = cb;
-        Transparent = transparent;
-    }
+    public void Init(Action<string> cb, bool transparent) => callback = cb;
 
     public void SetMargins(int left, int top, int right, int bottom) => Margins = (left, top, right, bottom);
     public void LoadURL(string url) => Url = url;
