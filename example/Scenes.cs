@@ -48,7 +48,7 @@ Popup|UIPopupManager
      iconCredit
      iconGold
      Collect|@Collect
-   CloseGift|<
+   CloseGift|@Close
   popupDailyBonus-|UIPopupDailyBonus UIPopupBGController
    LabelTitle|UILabel
    GridRoot|UIGrid
@@ -126,6 +126,7 @@ Prefabs-
 LobbyBG|LobbyBackgroundManager
 TournamentLobbyBG-
 TournamentTitleSprite-
+ TournamentTitle|UILabel|Tournament
 BGM|AudioSource
 PKBGM-|AudioSource
 LoadingAni-

@@ -9,9 +9,4 @@ public class UIPopupPKRoomList : MonoBehaviour
         // One sprite per machine: "PK_Logo_1", "PK_Logo_2", ...
         Logo.spriteName = "PK_Logo_" + mId;
     }
-
-    public void Close()
-    {
-        gameObject.SetActive(false);
-    }
 }

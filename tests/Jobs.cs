@@ -101,10 +101,12 @@ public class Jobs
 	public void TournamentRoomEnteredThenResumed()
 	{
 		string server = Program.StartServer(), data = Temp();
-		var show = Run("lobby", Start + "click btnPK;click btnPKPlay;wait 1;show;click Enter;wait 4;click btnRank;click UpdateRank;wait 1;show", data, server);
-		Assert.Contains("LabelName: Classic Tournament\nLabelBet: 100\nLabelName: Mermaid Sea Tournament", show[0]);
-		Assert.Contains("Label_Nickname: [FFD83C]You[-]\nLabel_Score: 0\n", show[1]);
-		Assert.Single(Regex.Matches(show[1], "Label_Nickname"));
+		var show = Run("lobby", Start + "click btnPK;show;click btnLobby;show;click btnPK;click btnPKPlay;wait 1;show;click Enter;wait 4;click btnRank;click UpdateRank;wait 1;show", data, server);
+		Assert.Contains("TournamentTitle: Tournament", show[0]);
+		Assert.DoesNotContain("TournamentTitle", show[1]);
+		Assert.Contains("LabelName: Classic Tournament\nLabelBet: 100\nLabelName: Mermaid Sea Tournament", show[2]);
+		Assert.Contains("Label_Nickname: [FFD83C]You[-]\nLabel_Score: 0\n", show[3]);
+		Assert.Single(Regex.Matches(show[3], "Label_Nickname"));
 		Assert.Contains("labelDoubleUpCount: 0\n", Run("lobby", "wait 5;show", data, server)[0]);
 	}
 
