@@ -32,7 +32,9 @@ namespace UnityEngine
 
         public override string ToString() { return (string)Send("str", this, "", new object[0]); }
 
-        internal static T Cast<T>(object v) { return v is IConvertible ? (T)Convert.ChangeType(v, typeof(T)) : (T)v; }
+        internal static T Cast<T>(object v) { return (T)To(v, typeof(T)); }
+
+        internal static object To(object v, Type t) { return v is IConvertible ? Convert.ChangeType(v, t) : v; }
 
         // Sends one command and waits for its answer, serving the proxy calls that Java makes in between.
         internal static object Send(string command, object target, string name, object[] args)
@@ -115,7 +117,7 @@ namespace UnityEngine
             MethodInfo m = GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length)
                 ?? throw new MissingMethodException(GetType().Name, methodName);
-            return m.Invoke(this, m.GetParameters().Select((p, i) => args[i] is IConvertible ? Convert.ChangeType(args[i], p.ParameterType) : args[i]).ToArray());
+            return m.Invoke(this, m.GetParameters().Select((p, i) => AndroidJavaObject.To(args[i], p.ParameterType)).ToArray());
         }
     }
 }
