@@ -28,7 +28,11 @@ public static class Program
 		Application.persistentDataPath = args.Length > 1 ? args[1] : Directory.CreateTempSubdirectory("slotgame").FullName;
 		if (scene == "ad") Application.platform = RuntimePlatform.Android;
 		SceneManager.sceneLoaded += (s, mode) => Scenes.Build(s.name);
-		SceneManager.LoadSceneAsync(scene == "lobby" ? "SlotGame" : scene == "thinclient" ? "ThinClient" : scene == "jar" ? "MyJarTest" : "MoboJoySdkManager");
+		string first = scene == "lobby" ? "SlotGame" : scene == "thinclient" ? "ThinClient" : scene == "jar" ? "MyJarTest" : "MoboJoySdkManager";
+		SceneManager.LoadSceneAsync(first);
+		// The scene is built and started before the first typed line is taken.
+		while (SceneManager.GetActiveScene().name != first) Frame();
+		Frame();
 
 		var lines = new BlockingCollection<string>();
 		new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
