@@ -38,25 +38,13 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        class Runner : MonoBehaviour { }
-        static Runner runner;
-
         public static readonly List<(string name, float? value, Dictionary<string, object> parameters)> AppEvents =
             new List<(string, float?, Dictionary<string, object>)>();
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
-        static void Later(Action a)
-        {
-            if (runner == null)
-            {
-                var go = new GameObject("FB");
-                UnityEngine.Object.DontDestroyOnLoad(go);
-                runner = go.AddComponent<Runner>();
-            }
-            runner.StartCoroutine(Next(a));
-        }
+        static void Later(Action a) => Host.Run(Next(a));
 
         static IEnumerator Next(Action a)
         {

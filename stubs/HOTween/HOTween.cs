@@ -36,18 +36,9 @@ namespace Holoville.HOTween
 
     public static class HOTween
     {
-        class Runner : MonoBehaviour { }
-        static Runner runner;
-
         public static void To(object target, float duration, TweenParms p)
         {
-            if (runner == null)
-            {
-                var go = new GameObject("HOTween");
-                UnityEngine.Object.DontDestroyOnLoad(go);
-                runner = go.AddComponent<Runner>();
-            }
-            if (target != null) runner.StartCoroutine(Run(target, duration, p));
+            if (target != null) Host.Run(Run(target, duration, p));
         }
 
         static IEnumerator Run(object target, float duration, TweenParms p)

@@ -99,7 +99,22 @@ namespace UnityEngine
         internal static int frame;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
+        class Runner : MonoBehaviour { }
+        static Runner runner;
+
         internal static void Report(Exception e) => Console.Error.WriteLine(e);
+
+        // Runs a library stand-in's own coroutine on a hidden object kept across scenes.
+        internal static void Run(IEnumerator routine)
+        {
+            if (runner == null)
+            {
+                var go = new GameObject("Host");
+                Object.DontDestroyOnLoad(go);
+                runner = go.AddComponent<Runner>();
+            }
+            runner.StartCoroutine(routine);
+        }
 
         internal static object Call(object target, string name)
         {
