@@ -4,6 +4,7 @@
 // Text typed into the web view is the page's message.
 // The end of input ends the run. A second argument is the folder of the saved account (else a new
 // one); SERVER_URL in the environment points at a running game server (else one is started).
+// `server [PORT]` starts the game server alone, prints its URL and runs until it is stopped.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -23,6 +24,11 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		string scene = args.Length > 0 ? args[0] : "lobby";
+		if (scene == "server")
+		{
+			Console.WriteLine(StartServer(null, args.Length > 1 ? int.Parse(args[1]) : 0));
+			Thread.Sleep(Timeout.Infinite);
+		}
 		PlayerDataStore.ServerURL = Environment.GetEnvironmentVariable("SERVER_URL") ?? StartServer();
 		Application.dataPath = AppContext.BaseDirectory.TrimEnd('/');
 		Application.persistentDataPath = args.Length > 1 ? args[1] : Directory.CreateTempSubdirectory("slotgame").FullName;
@@ -44,11 +50,12 @@ public static class Program
 		}
 	}
 
-	public static string StartServer(string version = null)
+	// Port 0: a free one.
+	public static string StartServer(string version = null, int port = 0)
 	{
-		var listener = new TcpListener(IPAddress.Loopback, 0);
+		var listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		listener.Stop();
 		new GameServer.Server(port, version ?? Application.version).Start();
 		return "http://127.0.0.1:" + port + "/";

@@ -10,13 +10,14 @@ public class Jobs
 {
 	const string Start = "wait 3;click CollectAll;wait 1;click CloseBuyDaily;wait 0.5;";
 
-	static string[] Run(string scene, string script, string data = null, string server = null)
+	static string[] Run(string scene, string script, string data = null, string server = null, string fbUser = null)
 	{
 		var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
 		info.ArgumentList.Add(Path.Combine(System.AppContext.BaseDirectory, "example.dll"));
 		info.ArgumentList.Add(scene);
 		if (data != null) info.ArgumentList.Add(data);
 		if (server != null) info.Environment["SERVER_URL"] = server;
+		if (fbUser != null) info.Environment["FB_USER"] = fbUser;
 		using var p = Process.Start(info);
 		p.StandardInput.Write(script.Replace(';', '\n') + "\n");
 		p.StandardInput.Close();
@@ -144,12 +145,16 @@ public class Jobs
 	[Fact]
 	public void FriendGiftGoesToChosenFriends()
 	{
-		var show = Run("lobby", Start + "click SendGift;show;click FBLogin;wait 3;click SendGift;wait 0.5;show;click PrefabItem(Clone) 2;click Send;wait 1;show");
+		string server = Program.StartServer(), ben = "click btnConnectFB;click FBLogin;wait 3;";
+		Run("lobby", "wait 3;" + ben, null, server, "100002");
+		var show = Run("lobby", Start + "click SendGift;show;click FBLogin;wait 3;click SendGift;wait 0.5;show;click PrefabItem(Clone) 1;click Send;wait 1;show", null, server);
 		Assert.Contains("ConnectFBTitle", show[0]);
 		Assert.Contains("Name: Ben Carter\n", show[1]);
 		Assert.Contains("Name: Chloe Wu\n", show[1]);
 		Assert.Contains("Value: 1,000\n", show[2]);
 		Assert.DoesNotContain("Name: Ben", show[2]);
+		var gifts = Run("lobby", "wait 3;" + ben + "click btnGift;wait 1;show", null, server, "100002")[0];
+		Assert.Contains("labelRewardTitle: Amy Lin\nlabelReward: 1000\n", gifts);
 	}
 
 	[Fact]

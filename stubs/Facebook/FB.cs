@@ -1,4 +1,5 @@
 // Stand-in for the Facebook SDK for Unity: a sign-in service over the users in FBData; callbacks come a frame later.
+// Login signs in as the user whose id FB_USER (environment) names, else as the first user.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -65,7 +66,7 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) => Later(() =>
         {
-            string id = (string)FBData.Users[0]["id"];
+            string id = Environment.GetEnvironmentVariable("FB_USER") ?? (string)FBData.Users[0]["id"];
             AccessToken.CurrentAccessToken = new AccessToken { UserId = id, Permissions = permissions.ToList() };
             callback(new Result { ResultDictionary = new Dictionary<string, object> { ["user_id"] = id } });
         });

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK's service side: the users it knows; the first one is who logs in.
+// Stand-in for the Facebook SDK's service side: the users it knows.
 using Newtonsoft.Json.Linq;
 
 namespace Facebook.Unity
