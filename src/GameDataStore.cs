@@ -52,7 +52,7 @@ public class GameDataStore : MonoBehaviour
         // Start a download of the given URL
         WWW testWWW = new WWW(testURL);
         // Blocks the calling frame until the download finishes or 30 seconds of real time pass. On
-        // an error an empty string is returned.
+        // an error or a timeout an empty string is returned.
         float timeOut = Time.realtimeSinceStartup + 30f;
         do
         {
@@ -63,7 +63,7 @@ public class GameDataStore : MonoBehaviour
         } while (!testWWW.isDone);
 
         Debug.Log("www is done");
-        if (testWWW.error == null)
+        if (testWWW.isDone && testWWW.error == null)
         {
             Debug.Log("bytes downloaded = " + testWWW.bytesDownloaded);
             Debug.Log("Texts length = " + testWWW.text.Length);
@@ -74,6 +74,7 @@ public class GameDataStore : MonoBehaviour
             Debug.Log("WWW Error: " + testWWW.error);
         }
 
+        testWWW.Dispose();
         Debug.Log("Loading done! elapsed time : " + (Time.time - timeNow));
         return dataString;
     }

@@ -336,6 +336,9 @@ public class MainMenu : MonoBehaviour
 				if (ret2)
 					popupDailyBonus.SetActive(true);
 			}
+			// A failed query shows no popup, so the daily step ends here.
+			if (!popupDailyBonus.activeSelf)
+				IsDailyCollectFinish = true;
 		}
 		else
 		{

@@ -14,6 +14,7 @@ public class ThinClient : MonoBehaviour {
 	public UIInput uiInputRunCount;
 
 	private bool isRunning;
+	private bool isWaitingResult;
 	private bool isLoggedin;
 	private int userId;
 	private int runCount;
@@ -115,8 +116,8 @@ public class ThinClient : MonoBehaviour {
 	}
 
 	public void DoRoll() {
-		// Each tick starts a request without waiting for the previous one, so replies slower than
-		// 2 seconds can overlap.
+		// A tick while a request is still out sends nothing, so requests never overlap.
+		if (isWaitingResult) return;
 		if (currentRunCount < runCount) {
 			StartCoroutine (GetResultFromServerCo());
 		} else {
@@ -129,9 +130,13 @@ public class ThinClient : MonoBehaviour {
 	IEnumerator GetResultFromServerCo () {
 
 		int[] result = null;
+		isWaitingResult = true;
 		yield return StartCoroutine (PlayerDataStore.instance.QueryRollResult( bet ,_value =>{
 			result = _value;
 		}));
+		isWaitingResult = false;
+		// A reply that comes after the run was stopped is not counted.
+		if (!IsInvoking ()) yield break;
 
 		if( result != null) {
 			// Index 9 of the result is read as the win, so the array needs at least 10 entries.

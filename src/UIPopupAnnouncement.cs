@@ -11,7 +11,7 @@ public class UIPopupAnnouncement : MonoBehaviour {
 
     void OnEnable()
     {
-        // A fresh web view is created each time the popup is enabled, and OnClose destroys it.
+        // A fresh web view is created each time the popup is enabled, and OnDisable destroys it.
         webViewObject = (new GameObject("WebViewObject")).AddComponent<WebViewObject>();
         webViewObject.Init(
             (msg) =>
@@ -46,6 +46,13 @@ public class UIPopupAnnouncement : MonoBehaviour {
         }
 
         webViewObject.SetVisibility(true);
+    }
+
+    void OnDisable()
+    {
+        // However the popup is disabled, its web view goes with it.
+        if (webViewObject != null)
+            Destroy(webViewObject.gameObject);
     }
 
     // Update is called once per frame

@@ -74,6 +74,18 @@ public class Rules
 	}
 
 	[Fact]
+	public void AnnouncementWebViewGoesWhenThePopupIsDisabled()
+	{
+		var popup = Lobby.Find("Popup/Announcement").gameObject;
+		popup.SetActive(true);
+		var view = popup.GetComponent<UIPopupAnnouncement>().webViewObject;
+		popup.transform.parent.gameObject.SetActive(false);
+		Assert.False(view);
+		popup.transform.parent.gameObject.SetActive(true);
+		popup.SetActive(false);
+	}
+
+	[Fact]
 	public void MermaidSeaBubblesHideAndShow()
 	{
 		var scene = Scenes.Build("MermaidSea").transform;

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient http = new HttpClient();
         volatile bool done;
@@ -20,6 +20,9 @@ namespace UnityEngine
         public int bytesDownloaded => bytes.Length;
 
         public WWW(string url) : this(url, null) { }
+
+        // Frees the downloaded data.
+        public void Dispose() => bytes = new byte[0];
 
         public WWW(string url, byte[] postData) => Task.Run(async () =>
         {
