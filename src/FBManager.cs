@@ -10,6 +10,8 @@ public static class FBManager
     static public List<FBInfo> PlayerList = null;
 
     public static int FriendCount;
+    /// <summary>The IDs that the friends list returned; other cached lookups are not friends.</summary>
+    public static List<string> FriendIds = new List<string>();
     public static string MyFacebookId;
     public static FBInfo Me;
     public static bool IsFBLogedIn { get; private set; }
@@ -109,9 +111,8 @@ public static class FBManager
     public static bool IsMyFriend(string facebookID)
     {
 
-        // Any cached ID other than the player's own counts, whether it came from the friends list
-        // or from another lookup.
-        if ((facebookID != MyFacebookId) && (PlayerList.Find(p => p.ID == facebookID) != null))
+        // Only an ID that the friends list returned counts, not one cached by another lookup.
+        if ((facebookID != MyFacebookId) && FriendIds.Contains(facebookID))
             return true;
         return false;
     }

@@ -123,6 +123,7 @@ public class FBProcessor
         foreach (var friend in friends)
         {
             var entry = friend as Dictionary<string, object>;
+            FBManager.FriendIds.Add(entry["id"].ToString());
             // No callbacks are passed here, so each friend lookup only fills the shared cache.
             FBProcessor fbp = new FBProcessor(entry["id"].ToString());
             fbp.GetFBInfo();
