@@ -158,9 +158,9 @@ public static class FBManager
     {
         if (result.Error == null)
         {
-            string keyedValue = result.ResultDictionary["email"].ToString();
-            PlayerDataStore.instance.facebookEmail = keyedValue;
-            Debug.Log("GetFBEmail " + keyedValue);
+            string email = result.ResultDictionary["email"].ToString();
+            PlayerDataStore.instance.facebookEmail = email;
+            Debug.Log("GetFBEmail " + email);
             // The login callback runs only once the email arrives. On an error it is not called.
             _loginCallback();
         }

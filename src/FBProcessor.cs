@@ -72,13 +72,13 @@ public class FBProcessor
     {
         if (result.Error == null)
         {
-            string keyedValue = result.ResultDictionary["name"].ToString();
+            string name = result.ResultDictionary["name"].ToString();
             if (_SetNameCallback != null)
             {
-                _SetNameCallback(keyedValue);
+                _SetNameCallback(name);
             }
-            _FbData.Name = keyedValue;
-            Debug.Log("GetFBName " + keyedValue);
+            _FbData.Name = name;
+            Debug.Log("GetFBName " + name);
         }
         else
         {
@@ -97,12 +97,12 @@ public class FBProcessor
     {
         if (result.Texture != null)
         {
-            Texture2D keyedValue = result.Texture;
+            Texture2D photo = result.Texture;
             if (_SetPhotoCallback != null)
             {
-                _SetPhotoCallback(keyedValue);
+                _SetPhotoCallback(photo);
             }
-            _FbData.Photo = keyedValue;
+            _FbData.Photo = photo;
         }
         else
         {
