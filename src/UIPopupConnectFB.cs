@@ -13,8 +13,8 @@ public class UIPopupConnectFB : MonoBehaviour {
 	public void FBLogin() {
 		// The bind callback is chosen by the active scene name. The popup closes right after login
 		// starts, without waiting for the result.
-		string nameObject = SceneManager.GetActiveScene().name;
-		if(nameObject == "SlotGame"){
+		string sceneName = SceneManager.GetActiveScene().name;
+		if(sceneName == "SlotGame"){
 			FBManager.FBLogin(GameObject.Find("MainScript").GetComponent<MainMenu>().BindAccountByFacebook);
 		}else{
 			FBManager.FBLogin(GameObject.Find("SlotMachine").GetComponent<SlotMain>().BindAccountByFacebook);
