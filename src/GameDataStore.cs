@@ -45,12 +45,12 @@ public class GameDataStore : MonoBehaviour
     {
         string dataString = string.Empty;
         float timeNow = Time.time;
-        string testURL = PathURL + fileName;
+        string url = PathURL + fileName;
 
         Debug.Log("www start");
 
         // Start a download of the given URL
-        WWW testWWW = new WWW(testURL);
+        WWW www = new WWW(url);
         // Blocks the calling frame until the download finishes or 30 seconds of real time pass. On
         // an error or a timeout an empty string is returned.
         float timeOut = Time.realtimeSinceStartup + 30f;
@@ -60,21 +60,21 @@ public class GameDataStore : MonoBehaviour
             {
                 break;
             }
-        } while (!testWWW.isDone);
+        } while (!www.isDone);
 
         Debug.Log("www is done");
-        if (testWWW.isDone && testWWW.error == null)
+        if (www.isDone && www.error == null)
         {
-            Debug.Log("bytes downloaded = " + testWWW.bytesDownloaded);
-            Debug.Log("Texts length = " + testWWW.text.Length);
-            dataString = testWWW.text;
+            Debug.Log("bytes downloaded = " + www.bytesDownloaded);
+            Debug.Log("Texts length = " + www.text.Length);
+            dataString = www.text;
         }
         else
         {
-            Debug.Log("WWW Error: " + testWWW.error);
+            Debug.Log("WWW Error: " + www.error);
         }
 
-        testWWW.Dispose();
+        www.Dispose();
         Debug.Log("Loading done! elapsed time : " + (Time.time - timeNow));
         return dataString;
     }
