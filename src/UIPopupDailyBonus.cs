@@ -53,7 +53,7 @@ public class UIPopupDailyBonus : MonoBehaviour
 
 			bool isGold = item.gold > 0;
 
-			long val =  isGold ? (long)item.gold : (long)item.credit;
+			long val =  isGold ? item.gold : item.credit;
 
 			go.GetComponent<UIPopupDailyBonusItem> ().SetData (item.day, isGold, val);
 
