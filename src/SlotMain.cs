@@ -17,9 +17,9 @@ public class SlotMain : MonoBehaviour
 
 	public void Refresh()
 	{
-		labelCredit.text = PlayerDataStore.instance.Credit.ToString("#,##0");
-		labelGold.text = PlayerDataStore.instance.Gold.ToString("#,##0");
-		labelDoubleUpCount.text = PlayerDataStore.instance.DoubleUpCount.ToString("#,##0");
+		labelCredit.text = GeneralUtility.FormatNumber(PlayerDataStore.instance.Credit);
+		labelGold.text = GeneralUtility.FormatNumber(PlayerDataStore.instance.Gold);
+		labelDoubleUpCount.text = GeneralUtility.FormatNumber(PlayerDataStore.instance.DoubleUpCount);
 	}
 
 	public void BindAccountByFacebook()

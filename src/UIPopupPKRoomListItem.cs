@@ -13,7 +13,7 @@ public class UIPopupPKRoomListItem : MonoBehaviour
     {
         _setting = setting;
         labelName.text = setting.name;
-        labelBet.text = setting.bet.ToString("#,##0");
+        labelBet.text = GeneralUtility.FormatNumber(setting.bet);
     }
 
     public void EnterRoom()
